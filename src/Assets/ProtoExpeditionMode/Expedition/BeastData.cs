@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BeastBreaker.Prototype {
+    [System.Serializable]
+    public class BeastData {
+        public string name;
+        public BeastType type;
+    }
+}

@@ -1,0 +1,45 @@
+using BeastBreaker.Resources;
+using UnityEngine;
+using UnityEngine.UI;
+using Vo;
+
+namespace BeastBreaker.Prototype {
+	public class ProtoRewardViewController : MonoBehaviour {
+		public ProtoRewardView view { get; private set; }
+
+		void Awake() {
+			view = GetComponent<ProtoRewardView>();
+		}
+
+		void OnEnable() {
+			view.onChooseReward += OnChooseReward;
+			view.onSkipReward += OnSkipReward;
+		}
+
+		void OnDisable() {
+			view.onChooseReward -= OnChooseReward;
+			view.onSkipReward -= OnSkipReward;
+		}
+
+		public void ShowRewards(ProtoBeast beast) {
+			var abilities = VoSingleton<ExpeditionProto>.I.GetAbilitiesFromBeast(beast.type);
+			var rewards = VoHelp.ShuffleList(abilities).GetRange(0, 3);
+			view.ShowRewards(rewards);
+		}
+
+		private void OnChooseReward(AbilityDefinition abilityDef) {
+			VoSingleton<ExpeditionProto>.I.Equip(abilityDef.component, abilityDef);
+			LogInfo($"Equipped {abilityDef.name}!");
+			VoSingleton<ExpeditionProto>.I.GotoNextEvent();
+		}
+
+		private void OnSkipReward() {
+			LogInfo("Skipped Reward");
+			VoSingleton<ExpeditionProto>.I.GotoNextEvent();
+		}
+
+		private void LogInfo(string text) {
+			VoSingleton<EventLog>.I.Log(text);
+		}
+	}
+}
