@@ -7,6 +7,13 @@ namespace BeastBreaker.Prototype
 		Money,
 	}
 
+	public enum PersistentStat
+	{
+		Precision,
+		Pickup,
+		Speed,
+	}
+
 	public enum Rarity
 	{
 		None = 0,
