@@ -17,7 +17,7 @@ namespace BeastBreaker.Resources {
         public int amount { get; private set; }
         public int max { get; private set; }
         public bool hasMax { get; }
-        public bool canGoPastMax { get; }
+        private readonly bool canGoPastMax;
 
         public bool isEmpty => amount <= 0;
 
