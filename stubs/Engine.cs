@@ -144,10 +144,7 @@ namespace UnityEngine {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
 
-        public Transform parent {
-            get { return parentTransform; }
-            set { SetParent(value); }
-        }
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform newParent) {
             if(parentTransform == null) {
