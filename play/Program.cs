@@ -44,8 +44,12 @@ namespace BeastBreaker.Prototype {
             }
         }
 
+        public static string StripTags(string text) {
+            return Regex.Replace(text, "<[^>]*>", "");
+        }
+
         public static string Clean(string text) {
-            return Regex.Replace(text, "<[^>]*>", "").Replace("\n", " ");
+            return StripTags(text).Replace("\n", " ");
         }
     }
 
@@ -62,7 +66,7 @@ namespace BeastBreaker.Prototype {
             string text = log.text ?? "";
             string lines = text.Substring(shownLength);
             shownLength = text.Length;
-            return Regex.Replace(lines, "<[^>]*>", "").Trim('\n');
+            return Program.StripTags(lines).Trim('\n');
         }
 
         public List<TMP_Text> Texts() {

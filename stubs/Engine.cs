@@ -122,7 +122,6 @@ namespace UnityEngine {
             foreach(var behaviour in AllBehaviours().ToArray()) {
                 behaviour.Destroy();
             }
-            transform.SetParent(null);
             roots.Remove(this);
         }
     }
@@ -142,18 +141,17 @@ namespace UnityEngine {
 
     public class Transform : Component {
         internal readonly List<Transform> children = new List<Transform>();
-        private Transform parentTransform;
 
-        public Transform parent => parentTransform;
+        public Transform parent { get; private set; }
 
         public void SetParent(Transform newParent) {
-            if(parentTransform == null) {
+            if(parent == null) {
                 GameObject.roots.Remove(gameObject);
             }
             else {
-                parentTransform.children.Remove(this);
+                parent.children.Remove(this);
             }
-            parentTransform = newParent;
+            parent = newParent;
             if(newParent == null) {
                 GameObject.roots.Add(gameObject);
             }
