@@ -109,6 +109,13 @@ public class JobTests {
         Assert.Equal(beast.HasTag(BeastTag.Heals) ? 51 : 49, beast.health.amount);
         Assert.Equal(flee - 1, beast.flee.amount);
         Assert.Equal(3, Stat("Actions"));
+
+        beast.scaleCount.SetAmount(0);
+        beast.moneyOnGround.SetAmount(5);
+        int shards = Stat("Shards");
+        Click("Rusty Blade");
+        Assert.Contains("Grabbed <b>1</b> shards!", log);
+        Assert.Equal(5, Stat("Shards") - shards + beast.moneyOnGround);
     }
 
     [Fact]

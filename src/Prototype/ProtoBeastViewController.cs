@@ -159,6 +159,7 @@ namespace BeastBreaker.Prototype {
 				if (beast.moneyOnGround > 0 && Random.value <= beast.pickupMoneyChance) {
 					var moneyAmnt = Mathf.Min((int)pickup, (int)beast.moneyOnGround);
 					money.Gain(moneyAmnt);
+					beast.moneyOnGround.Lose(moneyAmnt);
 					LogSuccess($"  Grabbed <b>{moneyAmnt}</b> shards!");
 				}
 				if ((int)pierce > 0) {
