@@ -17,17 +17,17 @@ namespace BeastBreaker.Prototype {
 
 		public ProtoBeast beast { get; private set; }
 
-		Resource damage => VoSingleton<ExpeditionProto>.I.stats["Damage"].value;
-		Resource speed => VoSingleton<ExpeditionProto>.I.stats["Speed"].value;
-		Resource actions => VoSingleton<ExpeditionProto>.I.stats["Actions"].value;
-		Resource health => VoSingleton<ExpeditionProto>.I.stats["Health"].value;
-		Resource block => VoSingleton<ExpeditionProto>.I.stats["Block"].value;
-		Resource aoe => VoSingleton<ExpeditionProto>.I.stats["AOE"].value;
-		Resource stun => VoSingleton<ExpeditionProto>.I.stats["Stun"].value;
-		Resource parry => VoSingleton<ExpeditionProto>.I.stats["Parry"].value;
-		Resource pierce => VoSingleton<ExpeditionProto>.I.stats["Pierce"].value;
-		Resource pickup => VoSingleton<ExpeditionProto>.I.stats["Pickup"].value;
-		Resource money => VoSingleton<ExpeditionProto>.I.stats["Shards"].value;
+		Resource damage => ExpeditionProto.I.stats["Damage"].value;
+		Resource speed => ExpeditionProto.I.stats["Speed"].value;
+		Resource actions => ExpeditionProto.I.stats["Actions"].value;
+		Resource health => ExpeditionProto.I.stats["Health"].value;
+		Resource block => ExpeditionProto.I.stats["Block"].value;
+		Resource aoe => ExpeditionProto.I.stats["AOE"].value;
+		Resource stun => ExpeditionProto.I.stats["Stun"].value;
+		Resource parry => ExpeditionProto.I.stats["Parry"].value;
+		Resource pierce => ExpeditionProto.I.stats["Pierce"].value;
+		Resource pickup => ExpeditionProto.I.stats["Pickup"].value;
+		Resource money => ExpeditionProto.I.stats["Shards"].value;
 
 		void Awake() {
 			this.view = GetComponent<ProtoBeastView>();
@@ -46,7 +46,7 @@ namespace BeastBreaker.Prototype {
 			}
 			LogInfo("");
 			SetAimGoal(AimGoal.Safety);
-			VoSingleton<ExpeditionProto>.I.StartFight();
+			ExpeditionProto.I.StartFight();
 			beast.StartFight();
 			StartPlayerTurn(true);
 		}
@@ -54,17 +54,17 @@ namespace BeastBreaker.Prototype {
 		private void EndFight() {
 			if (health.isEmpty) {
 				LogError("<b><size=+5>You have fainted! Expedition Over.</size></b>");
-				VoSingleton<ExpeditionProto>.I.ShowGameOver();
+				ExpeditionProto.I.ShowGameOver();
 				return;
 			}
 			if (beast.health.isEmpty) {
 				LogSuccess($"<b>~~ You defeated the {beast.name}! Claim your reward. ~~</b>");
-				VoSingleton<ExpeditionProto>.I.ShowRewards(beast);
+				ExpeditionProto.I.ShowRewards(beast);
 				return;
 			}
 			if (beast.flee.isEmpty) {
 				LogError("<b><size=+5>The beast has fled towards a nearby village. You chase it down and have to end your expedition. Expedition Over.</size></b>");
-				VoSingleton<ExpeditionProto>.I.ShowGameOver();
+				ExpeditionProto.I.ShowGameOver();
 				return;
 			}
 		}
@@ -93,23 +93,23 @@ namespace BeastBreaker.Prototype {
 				LogError("You are out of actions! Click the <b>Beast Turn</b> button.");
 				return;
 			}
-			if (abilityDef.hasCost && (int)VoSingleton<ExpeditionProto>.I.stats[abilityDef.cost].value < kCostCount) {
+			if (abilityDef.hasCost && (int)ExpeditionProto.I.stats[abilityDef.cost].value < kCostCount) {
 				LogError($"You do not have enough <b>{abilityDef.cost}</b> to use <b>{abilityDef.name}</b>");
 				return;
 			}
 			actions.Lose(1);
 			var valueToGain = 1;
 			if (abilityDef.hasCombo) {
-				valueToGain += (int)VoSingleton<ExpeditionProto>.I.stats[abilityDef.combo].value;
+				valueToGain += (int)ExpeditionProto.I.stats[abilityDef.combo].value;
 			}
 			if (abilityDef.hasType1) {
-				VoSingleton<ExpeditionProto>.I.stats[abilityDef.type1].value.Gain(valueToGain);
+				ExpeditionProto.I.stats[abilityDef.type1].value.Gain(valueToGain);
 			}
 			if (abilityDef.hasType2) {
-				VoSingleton<ExpeditionProto>.I.stats[abilityDef.type2].value.Gain(valueToGain);
+				ExpeditionProto.I.stats[abilityDef.type2].value.Gain(valueToGain);
 			}
 			if (abilityDef.hasCost) {
-				VoSingleton<ExpeditionProto>.I.stats[abilityDef.cost].value.Lose(kCostCount);
+				ExpeditionProto.I.stats[abilityDef.cost].value.Lose(kCostCount);
 			}
 			int actualSpeed = (int)speed;
 			if (beast.HasTag(BeastTag.CoveredInChambers)) {
@@ -189,7 +189,7 @@ namespace BeastBreaker.Prototype {
 		}
 
 		private void OnChangeAim() {
-			switch (VoSingleton<ExpeditionProto>.I.aimGoal) {
+			switch (ExpeditionProto.I.aimGoal) {
 			case AimGoal.Safety:
 				SetAimGoal(AimGoal.Danger);
 				break;
@@ -203,7 +203,7 @@ namespace BeastBreaker.Prototype {
 		}
 
 		private void SetAimGoal(AimGoal aimGoal) {
-			VoSingleton<ExpeditionProto>.I.aimGoal = aimGoal;
+			ExpeditionProto.I.aimGoal = aimGoal;
 			this.view.SetAimGoal(aimGoal);
 		}
 
@@ -254,23 +254,23 @@ namespace BeastBreaker.Prototype {
 		}
 
 		private void LogInfo(string text) {
-			VoSingleton<EventLog>.I.Log(text);
+			EventLog.I.Log(text);
 		}
 
 		private void LogPrompt(string text) {
-			VoSingleton<EventLog>.I.Log("<color=yellow>" + text + "</color>");
+			EventLog.I.Log("<color=yellow>" + text + "</color>");
 		}
 
 		private void LogError(string text) {
-			VoSingleton<EventLog>.I.Log("<color=red>" + text + "</color>");
+			EventLog.I.Log("<color=red>" + text + "</color>");
 		}
 
 		private void LogSuccess(string text) {
-			VoSingleton<EventLog>.I.Log("<color=green>" + text + "</color>");
+			EventLog.I.Log("<color=green>" + text + "</color>");
 		}
 
 		private void LogDamage(string text) {
-			VoSingleton<EventLog>.I.Log("<color=orange>" + text + "</color>");
+			EventLog.I.Log("<color=orange>" + text + "</color>");
 		}
 
 		private void LogMoney(string text) {

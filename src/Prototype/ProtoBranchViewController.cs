@@ -22,7 +22,7 @@ namespace BeastBreaker.Prototype {
 		}
 
 		public void ShowCalm() {
-			VoSingleton<EventLog>.I.Log("You find a moment of calm. There are no beasts here. What will you do?");
+			EventLog.I.Log("You find a moment of calm. There are no beasts here. What will you do?");
 			var choices = new List<BranchChoice>();
 			choices.Add(new BranchChoice() { otherOption = "Rest" });
 			choices.Add(new BranchChoice() { otherOption = "Shop" });
@@ -30,10 +30,10 @@ namespace BeastBreaker.Prototype {
 		}
 
 		public void ShowBeasts() {
-			VoSingleton<EventLog>.I.Log("You spot two beasts in the distance. Which will you confront?");
+			EventLog.I.Log("You spot two beasts in the distance. Which will you confront?");
 			if (beastDeck == null) {
 				beastDeck = new VoDeck<BeastData>(2);
-				foreach (var beast in VoSingleton<ExpeditionProto>.I.beasts) {
+				foreach (var beast in ExpeditionProto.I.beasts) {
 					beastDeck.Add(beast);
 				}
 				beastDeck.Shuffle();
@@ -50,7 +50,7 @@ namespace BeastBreaker.Prototype {
 		}
 
 		public void ShowBoss() {
-			VoSingleton<EventLog>.I.Log("There is <b>ONE FINAL BEAST</b> standing in your way.");
+			EventLog.I.Log("There is <b>ONE FINAL BEAST</b> standing in your way.");
 			var choices = new List<BranchChoice>();
 			var choice = new BranchChoice();
 			choice.beast = beastDeck.Draw();
@@ -61,16 +61,16 @@ namespace BeastBreaker.Prototype {
 
 		private void OnSelectChoice(BranchChoice choice) {
 			if (choice.beast != null) {
-				VoSingleton<ExpeditionProto>.I.FightBeast(choice.beast, choice.beastDifficulty);
+				ExpeditionProto.I.FightBeast(choice.beast, choice.beastDifficulty);
 			}
 			else if (choice.otherOption == "Rest") {
-				VoSingleton<ExpeditionProto>.I.GoResting();
+				ExpeditionProto.I.GoResting();
 			}
 			else if (choice.otherOption == "Shop") {
-				VoSingleton<ExpeditionProto>.I.GoShopping();
+				ExpeditionProto.I.GoShopping();
 			}
 			else {
-				VoSingleton<EventLog>.I.Log("<color=red>INVALID CHOICE</color>");
+				EventLog.I.Log("<color=red>INVALID CHOICE</color>");
 			}
 		}
 	}

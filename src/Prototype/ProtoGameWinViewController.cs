@@ -19,7 +19,7 @@ namespace BeastBreaker.Prototype {
 		}
 
 		public void ShowWin() {
-			VoSingleton<EventLog>.I.Log("<b><size=+5>YOU WIN!!</size></b>");
+			EventLog.I.Log("<b><size=+5>YOU WIN!!</size></b>");
 		}
 	}
 }

@@ -16,14 +16,14 @@ namespace BeastBreaker.Prototype {
 		}
 
 		private void OnClickRest() {
-			var health = VoSingleton<ExpeditionProto>.I.stats["Health"].value;
+			var health = ExpeditionProto.I.stats["Health"].value;
 			health.Gain(Mathf.CeilToInt(health.max * 0.5f));
-			VoSingleton<EventLog>.I.Log("You heal 50% of your health.");
-			VoSingleton<ExpeditionProto>.I.GotoNextEvent();
+			EventLog.I.Log("You heal 50% of your health.");
+			ExpeditionProto.I.GotoNextEvent();
 		}
 
 		public void ShowChoices() {
-			VoSingleton<EventLog>.I.Log("You find a hot spring perfect for some serious self-care.");
+			EventLog.I.Log("You find a hot spring perfect for some serious self-care.");
 		}
 	}
 }

@@ -22,24 +22,24 @@ namespace BeastBreaker.Prototype {
 		}
 
 		public void ShowRewards(ProtoBeast beast) {
-			var abilities = VoSingleton<ExpeditionProto>.I.GetAbilitiesFromBeast(beast.type);
+			var abilities = ExpeditionProto.I.GetAbilitiesFromBeast(beast.type);
 			var rewards = VoHelp.ShuffleList(abilities).GetRange(0, 3);
 			view.ShowRewards(rewards);
 		}
 
 		private void OnChooseReward(AbilityDefinition abilityDef) {
-			VoSingleton<ExpeditionProto>.I.Equip(abilityDef.component, abilityDef);
+			ExpeditionProto.I.Equip(abilityDef.component, abilityDef);
 			LogInfo($"Equipped {abilityDef.name}!");
-			VoSingleton<ExpeditionProto>.I.GotoNextEvent();
+			ExpeditionProto.I.GotoNextEvent();
 		}
 
 		private void OnSkipReward() {
 			LogInfo("Skipped Reward");
-			VoSingleton<ExpeditionProto>.I.GotoNextEvent();
+			ExpeditionProto.I.GotoNextEvent();
 		}
 
 		private void LogInfo(string text) {
-			VoSingleton<EventLog>.I.Log(text);
+			EventLog.I.Log(text);
 		}
 	}
 }
