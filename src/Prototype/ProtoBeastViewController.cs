@@ -146,7 +146,7 @@ namespace BeastBreaker.Prototype {
 					}
 					if ((int)stun > 0 && beast.attackCount.max > 0) {
 						stun.Lose(1);
-						beast.attackCount.LoseMax(1, new Resources.ResourceMaxBehaviour());
+						beast.attackCount.LoseMax(1, ResourceMaxBehaviour.KeepAmount);
 						beast.stunAttackCount.Gain(1);
 						LogSuccess("  <b>Stun!</b> Removed one attack.");
 					}
@@ -246,7 +246,7 @@ namespace BeastBreaker.Prototype {
 				return;
 			}
 			beast.scaleCount.FillToMax();
-			beast.attackCount.GainMax(beast.stunAttackCount, new ResourceMaxBehaviour());
+			beast.attackCount.GainMax(beast.stunAttackCount, ResourceMaxBehaviour.KeepAmount);
 			beast.stunAttackCount.LoseAll();
 			beast.attackCount.FillToMax();
 			beast.flee.Lose(1);
