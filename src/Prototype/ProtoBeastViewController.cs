@@ -30,7 +30,7 @@ namespace BeastBreaker.Prototype {
 		Resource money => ExpeditionProto.I.stats["Shards"].value;
 
 		void Awake() {
-			this.view = GetComponent<ProtoBeastView>();
+			view = GetComponent<ProtoBeastView>();
 		}
 
 		public void LoadBeast(BeastData data, int difficulty) {
@@ -204,7 +204,7 @@ namespace BeastBreaker.Prototype {
 
 		private void SetAimGoal(AimGoal aimGoal) {
 			ExpeditionProto.I.aimGoal = aimGoal;
-			this.view.SetAimGoal(aimGoal);
+			view.SetAimGoal(aimGoal);
 		}
 
 		private void OnEndTurn() {

@@ -10,7 +10,7 @@ namespace BeastBreaker.Prototype {
 		private int[] difficultyRamp = new[] { 1, 2, 2, 3, 2, 2 };
 
 		void Awake() {
-			this.view = GetComponent<ProtoBranchView>();
+			view = GetComponent<ProtoBranchView>();
 		}
 
 		void OnEnable() {
